@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CFX_Demo_RotateCamera : MonoBehaviour
+{
+	/// <summary>
+	/// Static, so toggling it pauses every orbiting camera at once.
+	/// </summary>
+	public static bool rotating = true;
+    public float speed = 30;
+    public Transform rotationCenter;	
+	void Update()
+	{
+		if (rotating)
+            transform.RotateAround(rotationCenter.position, Vector3.up, speed * Time.deltaTime);
+	}
+}

@@ -1,0 +1,7 @@
+public enum EGameState
+{
+    Init = 0,
+    Ready,
+    Play,
+    End,
+};

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum EInputType
+{
+    PC,
+    Mobile,
+};
+
+public enum EPushState
+{
+    Down = 0,
+    Press,
+    Up,
+    None,
+};
