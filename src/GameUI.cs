@@ -103,14 +103,22 @@ public class GameUI : MonoBehaviour
 
         objLeftGage.GetComponent<HittingGage>().StartGame();
         objRightGage.GetComponent<HittingGage>().StartGame();
+
+        objLeftPowerGage.GetComponent<PowerGage>().SetPowerGage(StageData.instance.GetOriginTotalPower());
+        objRightPowerGage.GetComponent<PowerGage>().SetPowerGage(StageData.instance.GetOriginTotalPower());
+
+        objLeftPowerGage.GetComponent<PowerGage>().StartGame();
+        objRightPowerGage.GetComponent<PowerGage>().StartGame();
     }
 
     public void SetLeftPowerGage(float power)
     {
+        objLeftPowerGage.GetComponent<PowerGage>().UpdatePowerGage(power);
     }
 
     public void SetRightPowerGage(float power)
     {
+        objRightPowerGage.GetComponent<PowerGage>().UpdatePowerGage(power);
     }
 
     public void GameInit()
@@ -241,6 +249,8 @@ public class GameUI : MonoBehaviour
 
     public void UpdatePowerGage()
     {
+        objLeftPowerGage.GetComponent<PowerGage>().ResetPowerGage(StageData.instance.GetOriginTotalPower() - StageData.instance.GetLeftTotalPower());
+        objRightPowerGage.GetComponent<PowerGage>().ResetPowerGage(StageData.instance.GetOriginTotalPower() - StageData.instance.GetRightTotalPower());
     }
 
     public void UpgradeBtnClick()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public enum EInputType
 {
-    PC,
+    KeyBoard,
     Mobile,
 };
 
