@@ -74,6 +74,7 @@ public static class Scenes
         var stage = core.AddComponent<StageData>();
         stage.SpriteList = sprites;
         stage.cloudSpeedDownRatio = new[] { 0.1f, 0.2f, 0.3f };
+        stage.xDist = 140f;
         core.AddComponent<SoundManager>().gameEffectSound = clips;
         core.AddComponent<InputManager>().currentType = Mobile ? EInputType.Mobile : EInputType.KeyBoard;
         core.AddComponent<HummingObjectPoolManager>().PoolTable = Prefabs().ToArray();
@@ -104,7 +105,7 @@ public static class Scenes
         yield return Entry(RocketPrefab("EnemyFR", true), 3);
         foreach (var fx in new[] { "ItemGet", "SideEx", "CloudEx", "ElecCloudEx", "StoneEx", "BodyEx", "EnemyEx" })
             yield return Entry(EffectPrefab(fx), 5);
-        var label = Host.Prefab("ValueLabel");
+        var label = Host.Prefab("ValueLabel", true);
         label.AddComponent<HummingObject>();
         label.AddComponent<Text>();
         yield return Entry(label, 3);

@@ -57,6 +57,11 @@ public class GameCamera : MonoBehaviour {
     {
         PositionUpdate();
         ZoomUpdate();
+
+        if (shaking == true)
+        {
+            UpdateShaking();
+        }
     }
 
     public void PositionUpdate()

@@ -403,6 +403,7 @@ public class Player : MonoBehaviour
     {
         shaking = true;
         startPos = transform.localPosition;
+        Camera.main.GetComponent<GameCamera>().StartShaking();
     }
     public virtual void UpdateShaking()
     {

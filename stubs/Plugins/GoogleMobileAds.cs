@@ -45,7 +45,6 @@ namespace GoogleMobileAds.Api
 
         /// <summary>Every banner request made since the program started, for a run or a test to read.</summary>
         public static int Requests { get; private set; }
-        public bool Destroyed { get; private set; }
 
         public void LoadAd(AdRequest request)
         {
@@ -54,7 +53,7 @@ namespace GoogleMobileAds.Api
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public void Destroy() => Destroyed = true;
+        public void Destroy() { }
     }
 
     public class InterstitialAd

@@ -34,10 +34,10 @@ namespace UnityEngine
         /// <summary>Registers what a scene file would hold: a builder that creates its objects.</summary>
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
-        /// <summary>A template object outside every scene; it runs nothing itself.</summary>
-        public static GameObject Prefab(string name)
+        /// <summary>A template object outside every scene (a UI one with ui); it runs nothing itself.</summary>
+        public static GameObject Prefab(string name, bool ui = false)
         {
-            var go = new GameObject(name);
+            var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             go.asset = true;
             return go;
         }
