@@ -95,6 +95,9 @@ public static class Program
             Console.WriteLine($"craft: {(craft.activeSelf ? "" : "exploded ")}position {craft.transform.position} rotation z {craft.transform.eulerAngles.z:F1}" +
                 $" velocity {craft.GetComponent<Rigidbody>().velocity}, thrusters {(left.activeSelf ? "L" : "-")}{(right.activeSelf ? "R" : "-")}");
         }
+        var sky = HummingObjectPoolManager.instance.GetComponentsInChildren<HummingObject>()
+            .GroupBy(h => h.CompareTag("Untagged") ? h.GetType().Name : h.tag).Select(g => g.Key + " " + g.Count());
+        Console.WriteLine("sky: " + string.Join(", ", sky));
         var sounds = new List<string>();
         foreach (var source in Resources.FindObjectsOfTypeAll(typeof(AudioSource)).Cast<AudioSource>())
         {

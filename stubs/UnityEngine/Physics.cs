@@ -126,7 +126,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         public Rigidbody attachedRigidbody
         {
@@ -191,11 +190,11 @@ namespace UnityEngine
         {
             var bodies = Bodies();
             var colliders = Host.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+                .SelectMany(g => g.components.OfType<Collider>()).ToList();
             foreach (var rb in bodies) rb.Integrate(dt);
             var solids = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
             foreach (var rb in bodies.Where(b => !b.isKinematic && b.Joint == null))
-                foreach (var own in rb.gameObject.components.OfType<Collider>().Where(c => c.enabled && !c.isTrigger))
+                foreach (var own in rb.gameObject.components.OfType<Collider>().Where(c => !c.isTrigger))
                     foreach (var solid in solids)
                         PushOut(rb, own, solid);
             foreach (var rb in bodies) rb.Joint?.Follow();
