@@ -74,8 +74,6 @@ namespace UnityEngine
                 force = torque = Vector3.zero;
                 return;
             }
-            foreach (var j in Physics.JoinedTo(this))
-                if (j.useGravity) force += Physics.gravity * j.mass;
             velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             angularVelocity += InverseInertia(torque) * dt;
             angularVelocity = Vector3.ClampMagnitude(angularVelocity * (1f / (1f + dt * 0.05f)), 7f);
@@ -179,16 +177,13 @@ namespace UnityEngine
 
         internal static void Clear() => touching.Clear();
 
-        internal static IEnumerable<Rigidbody> JoinedTo(Rigidbody body) =>
-            Bodies().Where(b => b.Joint != null && b.Joint.connectedBody == body);
-
-        static List<Rigidbody> Bodies() =>
-            Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList();
 
         /// <summary>One fixed step: move the bodies, hold joined ones, push bodies out of solids, send messages.</summary>
         internal static void Step(float dt)
         {
-            var bodies = Bodies();
+            var bodies = Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList();
+            // A joined body's weight hangs on the body it is connected to.
+            foreach (var rb in bodies.Where(b => b.useGravity && b.Joint != null)) rb.AddForce(gravity * rb.mass);
             var colliders = Host.SceneObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<Collider>()).ToList();
             foreach (var rb in bodies) rb.Integrate(dt);
