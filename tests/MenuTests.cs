@@ -32,6 +32,14 @@ public class MenuTests
         Assert.True(Game.Shown("EndPanel"));
     }
 
+    /// <summary>The restart reloaded PlayScene (a new GameUI) and the new run is Ready.</summary>
+    static void ReloadedToReady(GameUI before)
+    {
+        Game.Frames(2);
+        Assert.NotSame(before, GameUI.instance);
+        Assert.Equal(EGameState.Ready, State);
+    }
+
     /// <summary>Seeds the engine's random numbers so that the next ad draw (IsAdsTime) is below that many tenths.</summary>
     static void SeedAdsDraw(int below)
     {
@@ -74,10 +82,8 @@ public class MenuTests
         var ui = GameUI.instance;
 
         Game.Click("GameUI.RestartBtnClick");
-        Game.Frames(2);
+        ReloadedToReady(ui);
         Assert.Equal(shown, InterstitialAd.Shown);
-        Assert.NotSame(ui, GameUI.instance);
-        Assert.Equal(EGameState.Ready, State);
         Assert.True(Game.Shown("PlayPanel"));
         Assert.False(Game.Shown("EndPanel"));
         Assert.True(Game.Shown("BestLine"));
@@ -90,9 +96,7 @@ public class MenuTests
         SeedAdsDraw(2);
         Game.Click("GameUI.RestartBtnClick");
         Assert.Equal(shown + 1, InterstitialAd.Shown);
-        Game.Frames(2);
-        Assert.NotSame(ui, GameUI.instance);
-        Assert.Equal(EGameState.Ready, State);
+        ReloadedToReady(ui);
         Assert.Equal(StageData.instance.BESTSCORE, LineHeight);
         Game.NoErrors();
     }
@@ -435,9 +439,7 @@ public class MenuTests
         Game.Click("GameUI.RestartBtnClick");
         Game.Click("GameUI.RestartBtnClick");
         Assert.Equal(shown, InterstitialAd.Shown);
-        Game.Frames(2);
-        Assert.NotSame(ui, GameUI.instance);
-        Assert.Equal(EGameState.Ready, State);
+        ReloadedToReady(ui);
         Game.NoErrors();
     }
 
@@ -458,9 +460,7 @@ public class MenuTests
 
         Game.Click("GameUI.RestartBtnClick");
         Assert.Equal(shown, InterstitialAd.Shown);
-        Game.Frames(2);
-        Assert.NotSame(ui, GameUI.instance);
-        Assert.Equal(EGameState.Ready, State);
+        ReloadedToReady(ui);
         Game.NoErrors();
     }
 
