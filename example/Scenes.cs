@@ -68,7 +68,7 @@ public static class Scenes
         var clips = Enum.GetNames(typeof(ESoundEffectType)).Select(n => new AudioClip { name = n }).ToArray();
 
         var core = Make("Core");
-        core.AddComponent<AudioSource>();
+        core.AddComponent<AudioSource>().clip = new AudioClip { name = "Music" };
         core.AddComponent<Core>();
         core.AddComponent<PlayManager>();
         var stage = core.AddComponent<StageData>();

@@ -61,7 +61,7 @@ public class PowerGage : MonoBehaviour
                 Vector3 nextPos = rt.anchoredPosition;
                 nextPos.x += moveSpeed * Time.deltaTime;
 
-                if (nextPos.x > targetX)
+                if (nextPos.x >= targetX)
                 {
                     gameStart = false;
                     nextPos.x = targetX;

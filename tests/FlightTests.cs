@@ -159,6 +159,7 @@ public class FlightTests
     {
         Game.Start();
         Game.Climb(50);
+        PowerGaugesStandAtTheirTargets();
         Assert.Equal(0.5f, Game.Fill("LeftPowerGagePower"), 3);
         Assert.Equal(0f, Game.Fill("LeftPowerGageDamage"));
 
@@ -172,7 +173,14 @@ public class FlightTests
         Game.Frames(2);
         Assert.Equal(0f, Game.Fill("LeftPowerGagePower"));
         Assert.Equal(0.49f, Game.Fill("RightPowerGagePower"), 3);
+        PowerGaugesStandAtTheirTargets();
         Game.NoErrors();
+    }
+
+    static void PowerGaugesStandAtTheirTargets()
+    {
+        foreach (var gage in new[] { GameUI.instance.objLeftPowerGage, GameUI.instance.objRightPowerGage })
+            Assert.Equal(gage.GetComponent<PowerGage>().targetX, gage.GetComponent<RectTransform>().anchoredPosition.x);
     }
 
     // Job 6

@@ -277,6 +277,8 @@ public class MenuTests
         var core = Audio("Core");
         var ui = Audio("UIAudio");
         var body = Game.Craft.GetComponent<AudioSource>();
+        Assert.Equal("Music", core.played.Single().name);
+        Assert.True(core.loop && core.isPlaying);
 
         Game.Climb(10);
         foreach (var thruster in new[] { left, right })
@@ -310,6 +312,7 @@ public class MenuTests
         SoundManager.instance.ChangeBGMPitch(1.5f);
         Assert.Equal(0.3f, core.volume);
         Assert.Equal(1.5f, core.pitch);
+        Assert.True(core.isPlaying && core.clip.name == "Music");
         Game.NoErrors();
     }
 

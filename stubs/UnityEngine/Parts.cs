@@ -102,6 +102,7 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public float pitch = 1f;
+        public bool playOnAwake = true;
         bool playing;
 
         /// <summary>Every clip this source played, in order, for a run or a test to read.</summary>
@@ -124,6 +125,11 @@ namespace UnityEngine
         }
 
         internal override void OnCloned() => played = new List<AudioClip>();
+
+        internal override void OnActivated()
+        {
+            if (playOnAwake) Play();
+        }
     }
 
     /// <summary>Kept in a plain text file of key=value lines, so the values survive a restart.</summary>
