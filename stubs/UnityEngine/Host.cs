@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Timer> timers = new List<Timer>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
         static string pendingScene;
         static bool building;
 
@@ -174,6 +174,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Wakes or puts to sleep what a change to the object's activity has reached.</summary>
+        internal static void ActivityChanged(GameObject go, bool was)
+        {
+            if (!was && go.activeInHierarchy) Activate(go);
+            else if (was && !go.activeInHierarchy) Deactivate(go);
+        }
+
         internal static void Deactivate(GameObject go)
         {
             foreach (var c in Subtree(go).SelectMany(g => g.components.ToList()).Where(c => c.live))
@@ -216,7 +223,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, Type[] args)
         {
-            var key = (type, name, args.Length == 0 ? 0 : args[0].GetHashCode());
+            var key = (type, name, args.Length == 0 ? null : args[0]);
             if (methods.TryGetValue(key, out var found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {

@@ -155,8 +155,7 @@ namespace UnityEngine
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
-            if (!was && activeInHierarchy) Host.Activate(this);
-            else if (was && !activeInHierarchy) Host.Deactivate(this);
+            Host.ActivityChanged(this, was);
         }
 
         public bool CompareTag(string t) => tag == t;
@@ -276,8 +275,7 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
             }
-            if (!was && gameObject.activeInHierarchy) Host.Activate(gameObject);
-            else if (was && !gameObject.activeInHierarchy) Host.Deactivate(gameObject);
+            Host.ActivityChanged(gameObject, was);
         }
 
         internal Vector3 lossyScale

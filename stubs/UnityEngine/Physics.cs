@@ -181,11 +181,11 @@ namespace UnityEngine
         /// <summary>One fixed step: move the bodies, hold joined ones, push bodies out of solids, send messages.</summary>
         internal static void Step(float dt)
         {
-            var bodies = Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList();
+            var active = Host.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+            var bodies = active.SelectMany(g => g.components.OfType<Rigidbody>()).ToList();
             // A joined body's weight hangs on the body it is connected to.
             foreach (var rb in bodies.Where(b => b.useGravity && b.Joint != null)) rb.AddForce(gravity * rb.mass);
-            var colliders = Host.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).ToList();
+            var colliders = active.SelectMany(g => g.components.OfType<Collider>()).ToList();
             foreach (var rb in bodies) rb.Integrate(dt);
             var solids = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
             foreach (var rb in bodies.Where(b => !b.isKinematic && b.Joint == null))
