@@ -256,8 +256,7 @@ public class FlightTests
         Assert.InRange(cam.position.y, Game.Craft.transform.position.y - 1f, Game.Craft.transform.position.y);
         Assert.Equal(0f, cam.position.x);
 
-        Host.KeyUp(KeyCode.A);
-        Host.KeyUp(KeyCode.L);
+        Game.Release();
         float top = 0f;
         for (int i = 0; i < 200; i++)
         {

@@ -38,6 +38,13 @@ public static class Game
         Host.Frames(frames);
     }
 
+    /// <summary>Lets go of both thruster keys.</summary>
+    public static void Release()
+    {
+        Host.KeyUp(KeyCode.A);
+        Host.KeyUp(KeyCode.L);
+    }
+
     public static GameObject Craft => StageData.instance.objPlayer;
 
     /// <summary>Takes an object from the pool where the craft is, for the physics step to meet.</summary>

@@ -19,8 +19,7 @@ public class MenuTests
     /// <summary>Lets go of both keys and puts an obstacle where the craft is; returns on the end panel.</summary>
     static void Crash()
     {
-        Host.KeyUp(KeyCode.A);
-        Host.KeyUp(KeyCode.L);
+        Game.Release();
         var rock = new GameObject("Rock");
         rock.tag = "Obstacle";
         rock.transform.position = Game.Craft.transform.position;

@@ -18,12 +18,6 @@ public class SkyTests
 
     static int Number(string text) => int.Parse(Game.Text(text).Split(' ')[0]);
 
-    static void Release()
-    {
-        Host.KeyUp(KeyCode.A);
-        Host.KeyUp(KeyCode.L);
-    }
-
     /// <summary>Carries the craft and its thrusters sideways, as a long flight would.</summary>
     static void MoveCraft(float dx)
     {
@@ -179,7 +173,7 @@ public class SkyTests
     {
         Game.Start();
         Game.Climb(250);
-        Release();
+        Game.Release();
         float top = 0f;
         for (int i = 0; i < 600 && Game.Craft.activeSelf; i++)
         {
@@ -237,7 +231,7 @@ public class SkyTests
         Game.Start();
         Assert.True(Game.Shown("LaunchFx") && Game.Shown("Smoke"));
         Game.Climb(2);
-        Release();
+        Game.Release();
         var fx = Game.SpawnAtCraft("ItemGet", 30f);
         var ps = fx.GetComponent<ParticleSystem>();
         Assert.False(ps.isPlaying);
@@ -323,7 +317,7 @@ public class SkyTests
         Assert.True(Game.Shown("LeftGageNG"));
         Assert.Equal((6f - 5f) / 3f, Game.Fill("LeftGageDestroy"), 3);
 
-        Release();
+        Game.Release();
         Game.Frames(40);
         Assert.InRange(Game.Fill("LeftGageHeat"), 0.5f, 0.9f);
         Assert.False(Game.Shown("LeftGageNG"));
