@@ -15,13 +15,18 @@ public class Core : MonoBehaviour {
     }
 
     /// <summary>
-    /// Survives scene loads and caps the game at 60 frames per second.
+    /// Survives scene loads and caps the game at 60 frames per second. A later copy is destroyed.
     /// </summary>
     void Awake()
     {
         if (instance == null)
         {
             instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(this);

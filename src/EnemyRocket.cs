@@ -30,10 +30,8 @@ public class EnemyRocket : HummingObject {
             HummingObjectPoolManager.instance.SpawnObject("EnemyEx", transform.position, transform.rotation);
             HummingObjectPoolManager.instance.SaveObject(keyName, gameObject);
         }
-
-        // A rocket only lives while the player shows a warning; several exits can fire in one step
-        // since none return.
-        if(!StageData.instance.objPlayer.GetComponent<Player>().GetWarning())
+        // A rocket only lives while the player shows a warning; one exit fires per step.
+        else if(!StageData.instance.objPlayer.GetComponent<Player>().GetWarning())
         {
             insight = false;
             realFlyTime = flyTime;

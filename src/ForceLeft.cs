@@ -69,8 +69,8 @@ public class ForceLeft : MonoBehaviour
 
 
     /// <summary>
-    /// Reattaches a broken or drifted thruster for a new run. The joint must be reconnected before
-    /// the transform is reset so the body stays bound to the player.
+    /// Reattaches a broken or drifted thruster for a new run. The joint is reconnected after the
+    /// transform is reset so the body is bound to the player at its original offset.
     /// </summary>
     public void Init()
     {
@@ -79,9 +79,12 @@ public class ForceLeft : MonoBehaviour
 
         pressTime = 0.0f;
 
-        fj.connectedBody = StageData.instance.objPlayer.GetComponent<Rigidbody>();
         this.transform.position = originPos;
         this.transform.rotation = Quaternion.identity;
+        fj.connectedBody = StageData.instance.objPlayer.GetComponent<Rigidbody>();
+        shutDown = false;
+        freezCountTime = StageData.instance.FreezeTime;
+        objElec.SetActive(false);
 
         InputManager.instance.LeftForceState = EPushState.None;
         GameUI.instance.LeftBt.PushState = EPushState.None;

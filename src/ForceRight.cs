@@ -74,9 +74,12 @@ public class ForceRight : MonoBehaviour
         rd.angularVelocity = Vector3.zero;
 
         pressTime = 0.0f;
-        fj.connectedBody = StageData.instance.objPlayer.GetComponent<Rigidbody>();
         this.transform.position = originPos;
         this.transform.rotation = Quaternion.identity;
+        fj.connectedBody = StageData.instance.objPlayer.GetComponent<Rigidbody>();
+        shutDown = false;
+        freezCountTime = StageData.instance.FreezeTime;
+        objElec.SetActive(false);
 
         InputManager.instance.RightForceState = EPushState.None;
         GameUI.instance.RightBt.PushState = EPushState.None;

@@ -94,7 +94,7 @@ public class PowerGage : MonoBehaviour
     {
         selfGage = power;
 
-        float value = 0f;
+        float value = power / maxPower;
         if (value == 0f)
         {
             value = 0f;

@@ -20,15 +20,18 @@ public class TrackingPlayer : MonoBehaviour
 
     void OnEnable()
     {
-        if (hard == true)
+        if (StageData.instance != null)
         {
-	    	// Both branches use the same speed, 1.5 times the stage maximum, so the rocket can
-	    	// catch the player.
-	    	moveSpeed = StageData.instance.GetTotalMaximumSpeed()*1.5f;
-        }
-        else
-        {
-	    	moveSpeed = StageData.instance.GetTotalMaximumSpeed()*1.5f;
+            if (hard == true)
+            {
+                // Both branches use the same speed, 1.5 times the stage maximum, so the rocket can
+                // catch the player.
+                moveSpeed = StageData.instance.GetTotalMaximumSpeed()*1.5f;
+            }
+            else
+            {
+                moveSpeed = StageData.instance.GetTotalMaximumSpeed()*1.5f;
+            }
         }
 
         if (StageData.instance != null)
@@ -54,7 +57,11 @@ public class TrackingPlayer : MonoBehaviour
     void FixedUpdate()
     {
 
-        Vector3 targetDir = StageData.instance.objPlayer.transform.position - transform.position;
+        Vector3 targetDir = moveDir;
+        if (StageData.instance.objPlayer != null)
+        {
+            targetDir = StageData.instance.objPlayer.transform.position - transform.position;
+        }
 
         if (hard == true)
         {

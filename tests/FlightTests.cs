@@ -71,6 +71,12 @@ public class FlightTests
         Assert.Equal(banner, BannerView.Requests);
         Assert.Equal(inter, InterstitialAd.Requests);
         Assert.Equal(video + 2, RewardBasedVideoAd.Requests);
+
+        // The boot scene loaded again: its copy of Core goes before it builds the pool twice.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Boot");
+        Game.Frames(3);
+        Assert.Equal(1, FlightProbe.Count<Core>());
+        Assert.Equal(EGameState.Ready, PlayManager.instance.GetCurrentState());
         Game.NoErrors();
     }
 

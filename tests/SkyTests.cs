@@ -140,6 +140,10 @@ public class SkyTests
     public void StrayingPastTheEdgeWarnsAndRocketsHuntTheCraft() // job 11
     {
         Game.Start();
+        // A rocket out while the run is not in play and shows no warning explodes once.
+        Game.SpawnAtCraft("EnemyR", -60f);
+        Game.Frames(1);
+        Assert.Single(Live<EndEffect>(), e => e.EffectKeyName == "EnemyEx");
         Game.Climb(2);
         MoveCraft(600f);
         Game.Frames(1);

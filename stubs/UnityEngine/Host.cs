@@ -111,8 +111,7 @@ namespace UnityEngine
                 if (t.owner != null) Send(t.owner, t.method);
             }
 
-            foreach (var o in destroyQueue.ToList()) DestroyNow(o);
-            destroyQueue.Clear();
+            DestroyQueued();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -133,6 +132,14 @@ namespace UnityEngine
             finally { building = false; }
             foreach (var go in objects.Skip(before).Where(g => g.transform.parent == null).ToList())
                 Activate(go);
+            // What the scene's Awake calls destroyed is gone before its first Start.
+            DestroyQueued();
+        }
+
+        static void DestroyQueued()
+        {
+            foreach (var o in destroyQueue.ToList()) DestroyNow(o);
+            destroyQueue.Clear();
         }
 
         internal static void Register(GameObject go) => objects.Add(go);
