@@ -32,10 +32,7 @@ public class TrackingPlayer : MonoBehaviour
             {
                 moveSpeed = StageData.instance.GetTotalMaximumSpeed()*1.5f;
             }
-        }
 
-        if (StageData.instance != null)
-        {
             if (StageData.instance.objPlayer != null)
             {
                 moveDir = StageData.instance.objPlayer.transform.position - transform.position;

@@ -143,7 +143,7 @@ public class SkyTests
         // A rocket out while the run is not in play and shows no warning explodes once.
         Game.SpawnAtCraft("EnemyR", -60f);
         Game.Frames(1);
-        Assert.Single(Live<EndEffect>(), e => e.EffectKeyName == "EnemyEx");
+        Assert.Equal(1, FlightProbe.Effects("EnemyEx"));
         Game.Climb(2);
         MoveCraft(600f);
         Game.Frames(1);
