@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
 
         bodyLineColor = objBodyMat.color;
 
-        colorRatio = (float)0.4f;
+        colorRatio = 0.4f;
     }
 
     void Start()
@@ -501,14 +501,14 @@ public class Player : MonoBehaviour
     {
         if (warning == false)
         {
-            // The warning turns on outside ±500 on x and turns off only when x is back within
-            // [-500, 500].
-            if (transform.position.x < -500f)
+            // The warning turns on outside ±limitX on x and turns off only when x is back
+            // within [-limitX, limitX].
+            if (transform.position.x < -StageData.instance.limitX)
             {
                 GameUI.instance.PlayerWarningOn(0);
                 warning = true;
             }
-            else if (transform.position.x > 500f)
+            else if (transform.position.x > StageData.instance.limitX)
             {
                 GameUI.instance.PlayerWarningOn(1);
                 warning = true;
@@ -516,9 +516,9 @@ public class Player : MonoBehaviour
         }
         else
         {
-            if(transform.position.x >= -500f)
+            if(transform.position.x >= -StageData.instance.limitX)
             {
-                if (transform.position.x <= 500f)
+                if (transform.position.x <= StageData.instance.limitX)
                 { 
                      GameUI.instance.PlayerWarningOff();
                       warning = false;
@@ -570,7 +570,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            hsv.x = (float)200 - (xDis * colorRatio);
+            hsv.x = 200f - (xDis * colorRatio);
         }
         
         if (hsv.x <= 0f)

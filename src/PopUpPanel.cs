@@ -51,31 +51,31 @@ public class PopUpPanel : MonoBehaviour
         {
             case EUpgradePart.Power:
                 PowerTotal.text = StageData.instance.TOTALCOIN.ToString() + " c";
-                PowerCost.text = ((StageData.instance.GetAddPower() + 1) * 100).ToString() + " c";
+                PowerCost.text = ((StageData.instance.GetAddPower() + 1) * StageData.instance.costRatio).ToString() + " c";
                 objPowerPop.SetActive(true);
                 break;
 
             case EUpgradePart.Cooling:
                 CoolTotal.text = StageData.instance.TOTALCOIN.ToString() + " c";
-                CoolCost.text = ((StageData.instance.GetAddCooling() + 1) * 100).ToString() + " c";
+                CoolCost.text = ((StageData.instance.GetAddCooling() + 1) * StageData.instance.costRatio).ToString() + " c";
                 objCoolingPop.SetActive(true);
                 break;
 
             case EUpgradePart.Durability:
                 DuraTotal.text = StageData.instance.TOTALCOIN.ToString() + " c";
-                DuraCost.text = ((StageData.instance.GetAddDurability() + 1) * 100).ToString() + " c";
+                DuraCost.text = ((StageData.instance.GetAddDurability() + 1) * StageData.instance.costRatio).ToString() + " c";
                 objDurabilityPop.SetActive(true);
                 break;
 
             case EUpgradePart.MaximumSpeed:
                 MaxTotal.text = StageData.instance.TOTALCOIN.ToString() + " c";
-                MaxCost.text = ((StageData.instance.GetAddMaximumSpeed() + 1) * 100).ToString() + " c";
+                MaxCost.text = ((StageData.instance.GetAddMaximumSpeed() + 1) * StageData.instance.costRatio).ToString() + " c";
                 objMaximumPop.SetActive(true);
                 break;
 
             case EUpgradePart.Balancing:
                 BalanTotal.text = StageData.instance.TOTALCOIN.ToString() + " c";
-                BalanCost.text = ((StageData.instance.GetAddBalancing() + 1) * 100).ToString() + " c";
+                BalanCost.text = ((StageData.instance.GetAddBalancing() + 1) * StageData.instance.costRatio).ToString() + " c";
                 objBalancingPop.SetActive(true);
                 break;
 
@@ -179,7 +179,7 @@ public class PopUpPanel : MonoBehaviour
         int cost = 0;
         for (int i = 0; i < value; i++)
         {
-            cost += (i + 1) * 100;
+            cost += (i + 1) * StageData.instance.costRatio;
         }
 
         return cost;
