@@ -38,7 +38,7 @@ public class DynamicImage : MonoBehaviour {
         {
             MoveHorizon();
         }
-        if (VerticlCheck())
+        if (VerticalCheck())
         {
             MoveVertical();
         }
@@ -54,7 +54,7 @@ public class DynamicImage : MonoBehaviour {
         return false;
     }
 
-    public bool VerticlCheck()
+    public bool VerticalCheck()
     {
         float dist = Mathf.Abs(StageData.instance.objPlayer.transform.position.y - transform.position.y);
         if (dist > StageData.instance.yDist)
@@ -95,7 +95,7 @@ public class DynamicImage : MonoBehaviour {
             // Order: sprite, obstacles, weather request, then the background level.
             sr.sprite = StageData.instance.GetLevelSprite(currentLevel);
             StageData.instance.ObstacleRequest(currentLevel,transform.position);
-            StageData.instance.WhertherRequest(currentLevel);
+            StageData.instance.WeatherRequest(currentLevel);
             BackGround.instance.SetGameLevel(currentLevel);
         }
     }

@@ -30,7 +30,7 @@ public class DynamicObject : MonoBehaviour
         }
 
         //Y축 트래킹
-        if (yTracking && VerticlCheck())
+        if (yTracking && VerticalCheck())
         {
             MoveVertical();
         }
@@ -66,7 +66,7 @@ public class DynamicObject : MonoBehaviour
         }
     }
 
-    public bool VerticlCheck()
+    public bool VerticalCheck()
     {
         float realDistance = Mathf.Abs(StageData.instance.objPlayer.transform.position.y - transform.position.y);
 

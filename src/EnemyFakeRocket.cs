@@ -48,7 +48,7 @@ public class EnemyFakeRocket : HummingObject {
             if ((gameObject.GetComponent<TrackingPlayer>() != null))
             {
                 // Flies 8 units per second faster than the player so it can catch up.
-                gameObject.GetComponent<TrackingPlayer>().ChangeSpeed(StageData.instance.GetPlayerCureentSpeed() + 8);
+                gameObject.GetComponent<TrackingPlayer>().ChangeSpeed(StageData.instance.GetPlayerCurrentSpeed() + 8);
             }
             realFlyTime -= Time.deltaTime;
         }

@@ -55,7 +55,7 @@ public class EnemyRocket : HummingObject {
             if ((gameObject.GetComponent<TrackingPlayer>() != null))
             {
                 // Matches player speed plus 8, so a faster player still cannot outrun it.
-                gameObject.GetComponent<TrackingPlayer>().ChangeSpeed(StageData.instance.GetPlayerCureentSpeed() + 8);
+                gameObject.GetComponent<TrackingPlayer>().ChangeSpeed(StageData.instance.GetPlayerCurrentSpeed() + 8);
             }
             realFlyTime -= Time.deltaTime;
         }

@@ -106,22 +106,22 @@ public class HittingGage : MonoBehaviour
         {
             uiNG.gameObject.SetActive(true);
 
-            float time2 = 0f;
+            float destroyValue = 0f;
             if (selfTime - overhitTime == 0f)
             {
-                time2 = 0f;
+                destroyValue = 0f;
             }
             else
             {
-                time2 = (selfTime - overhitTime) / destroyTime;
+                destroyValue = (selfTime - overhitTime) / destroyTime;
             }
 
-            if (time2 > 1f)
+            if (destroyValue > 1f)
             {
-                time2 = 1f;
+                destroyValue = 1f;
             }
 
-            uiDGage.fillAmount = time2;
+            uiDGage.fillAmount = destroyValue;
         }
         else
         {

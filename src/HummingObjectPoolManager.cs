@@ -48,18 +48,18 @@ public class HummingObjectPoolManager : MonoBehaviour
         // after it are not built.
         for(int i = 0; i < PoolTable.Length; i++)
         {
-            HummingObjectPool obj = null;
+            HummingObjectPool pool = null;
             if(PoolTable[i].Parent != null)
             {
-                obj = new HummingObjectPool(PoolTable[i].Prefab, PoolTable[i].Count, PoolTable[i].Parent);
+                pool = new HummingObjectPool(PoolTable[i].Prefab, PoolTable[i].Count, PoolTable[i].Parent);
             }
             else
             {
                 // With no parent set, the instances are created under this manager's own object.
-                obj = new HummingObjectPool(PoolTable[i].Prefab, PoolTable[i].Count, this.gameObject);
+                pool = new HummingObjectPool(PoolTable[i].Prefab, PoolTable[i].Count, this.gameObject);
             }
 
-            Pools.Add(PoolTable[i].KeyName, obj);
+            Pools.Add(PoolTable[i].KeyName, pool);
         }
     }
 

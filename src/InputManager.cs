@@ -34,14 +34,13 @@ public class InputManager : MonoBehaviour {
 
     public void Update()
     {
-        PcRightInput();
         PcLeftInput();
+        PcRightInput();
     }
 
-	public void PcRightInput()
+	public void PcLeftInput()
     {
-		// Key A drives the left side despite this method's name; PcLeftInput reads L for the right
-		// side.
+		// Key A drives the left side; PcRightInput reads L for the right side.
 		if (Input.GetKeyDown (KeyCode.A)) 
 		{
             LeftForceState = EPushState.Down;
@@ -54,7 +53,7 @@ public class InputManager : MonoBehaviour {
 		}
     }
 
-    public void PcLeftInput()
+    public void PcRightInput()
     {
         if (Input.GetKeyDown(KeyCode.L))
         {

@@ -64,7 +64,7 @@ public class ObstacleGenerator : MonoBehaviour {
         }
     }
 
-    public void SpawnNomalCloud(Vector3 pos)
+    public void SpawnNormalCloud(Vector3 pos)
     {
         pos.z = -5;
         pos.y += Random.Range(0, yOffset);
@@ -84,7 +84,7 @@ public class ObstacleGenerator : MonoBehaviour {
         MakePoints(-5f);
         for (int i = 0; i < spawnPos.Length; i++)
         {
-            SpawnNomalCloud(spawnPos[i]);
+            SpawnNormalCloud(spawnPos[i]);
         }
     }
 

@@ -716,7 +716,7 @@ public class StageData : MonoBehaviour {
         
     }
 
-    public void WhertherRequest(int level)
+    public void WeatherRequest(int level)
     {
         
     }
@@ -766,7 +766,7 @@ public class StageData : MonoBehaviour {
         }
     }
 
-    public float GetPlayerCureentSpeed()
+    public float GetPlayerCurrentSpeed()
     {
         // Needs a registered player with a Rigidbody.
         return Vector3.Magnitude(objPlayer.GetComponent<Rigidbody>().velocity);
