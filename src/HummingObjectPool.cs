@@ -33,7 +33,7 @@ public class HummingObjectPool
         {
             for (int i = 0; i < count; i++)
             {
-                go = Object.Instantiate(Obj, ParentObj.transform) as GameObject;
+                go = Object.Instantiate(Obj, ParentObj.transform);
                 go.SetActive(false);
                 // Renaming to the instance id gives each copy a distinct name in the hierarchy.
                 go.name = go.GetInstanceID().ToString();

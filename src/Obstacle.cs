@@ -59,8 +59,6 @@ public class Obstacle : MonoBehaviour
     public void Tracing()
     {
         Vector3 cameraPos;
-        cameraPos = transform.position;
-
         cameraPos = cameraTr.position + offset;
 
         if (zoomOffestTrace == true)

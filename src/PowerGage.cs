@@ -95,18 +95,9 @@ public class PowerGage : MonoBehaviour
         selfGage = power;
 
         float value = power / maxPower;
-        if (value == 0f)
-        {
-            value = 0f;
-        }
-
         if (value > 1f)
         {
             value = 1f;
-        }
-        else
-        {
-            value = power / maxPower;
         }
 
         uiGage.fillAmount = value * 0.5f;

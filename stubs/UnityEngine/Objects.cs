@@ -54,9 +54,9 @@ namespace UnityEngine
         /// Copies the whole hierarchy with its components and their field values; references into the
         /// copied hierarchy point at the copy. An active copy runs Awake and OnEnable at once.
         /// </summary>
-        public static Object Instantiate(Object original, Transform parent)
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(source, map);
             copy.name = source.name + "(Clone)";
@@ -64,7 +64,7 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 CopyFields((Component)pair.Key, (Component)pair.Value, map);
             Host.Activate(copy);
-            return original is GameObject ? copy : map[original];
+            return (T)(original is GameObject ? copy : map[original]);
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
