@@ -177,7 +177,6 @@ namespace UnityEngine
 
         internal static void Clear() => touching.Clear();
 
-
         /// <summary>One fixed step: move the bodies, hold joined ones, push bodies out of solids, send messages.</summary>
         internal static void Step(float dt)
         {
